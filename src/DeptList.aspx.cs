@@ -165,7 +165,7 @@ namespace DalreBex.Web.Departments
                         strInter = string.Format(strInter, dr["DeptID"].ToString(),
                         dr["DeptName"].ToString(),
                         dr["DeptSort"].ToString(),
-                        dr["DeptDesc"].ToString(),dr["DeptParentID"].ToString(),strHeader4,strHeader5,strHeader6,dr["DeptPrincipal_Name"],dr["UpperLeader_Name"]);
+                        dr["DeptDesc"].ToString(),dr["DeptParentID"].ToString(),strHeader4,strHeader5,strHeader6,dr["DeptPrincipalName"],dr["UpperLeaderName"]);
 						stb.Append(strInter);
 					}
 					strXML = string.Format(strXML,stb.ToString());

@@ -129,6 +129,7 @@ namespace DalreBex.Web.Departments
 			 view.Table = deptsTb;
 			 string rowFilter="DeptParentID='" + node.ID + "'";
 			 view.RowFilter = rowFilter;
+			 view.Sort = strSort;
 			 foreach(DataRowView rv in view)
 			 {
 				 TreeNode newNode = new TreeNode();
