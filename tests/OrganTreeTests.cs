@@ -24,8 +24,7 @@ namespace DalreBex.Web.Departments.Tests
 		public void AUserGrantedASubDepartmentSeesItsAncestorsGrey()
 		{
 			Site site = new Site();
-			Site.Exec("insert into UsersInfo values ('wang', '王五', 0); insert into Roles values (2, '技术', 'IOA_Company'); insert into RoleUsers values (2, 'wang');"
-				+ "insert into RoleDepts values (2, '4'); insert into RoleMenus values (2, 'SysMenu')");
+			Site.Exec(Site.Wang);
 			string html = site.SignIn("wang");
 			Assert.Contains("style=\"color:Gray;\">总公司</a>", html);
 			Assert.Contains("<a href=\"DeptList.aspx?nodeid=4\" target=\"DeptList\" style=\"\">技术部</a>", html);

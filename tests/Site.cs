@@ -19,6 +19,12 @@ namespace DalreBex.Web.Departments.Tests
 		private static readonly string root = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
 		private HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
 
+		/// <summary>
+		/// wang, whose IOA_Company role grants 技术部 alone, with the SysMenu menu.
+		/// </summary>
+		public const string Wang = "insert into UsersInfo values ('wang', '王五', 0); insert into Roles values (2, '技术', 'IOA_Company');"
+			+ "insert into RoleUsers values (2, 'wang'); insert into RoleDepts values (2, '4'); insert into RoleMenus values (2, 'SysMenu')";
+
 		public HttpStatusCode Status;
 		public string Html;
 
