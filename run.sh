@@ -11,7 +11,7 @@ if [ "$1" = test ]; then
 		DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel mono-fastcgi-server4 nginx-light postgresql
 	fi
 	pg_ctlcluster 15 main start 2> /dev/null || true
-	su postgres -c "psql -q -c 'drop database if exists dept' -c 'drop role if exists dept' -c \"create role dept login password 'dept'\" -c 'create database dept owner dept'"
+	su postgres -c "psql -q -c 'drop database if exists dept with (force)' -c 'drop role if exists dept' -c \"create role dept login password 'dept'\" -c 'create database dept owner dept'"
 	PGPASSWORD=dept psql -q -h 127.0.0.1 -U dept -d dept -v ON_ERROR_STOP=1 -f db/schema.sql -f db/seed.sql
 	dotnet build -v q tests
 fi

@@ -42,7 +42,7 @@ function SortTree() {
 ['btnYes', 'btnApply'].forEach(function (id) {
 	var button = document.getElementById(id);
 	if (button && button.getAttribute('onclick'))
-		button.onclick = function () { return theForm.Page_ClientValidate(); };
+		button.onclick = function () { return Page_ClientValidate(); };
 });
 </script>
 </body>

@@ -4,7 +4,7 @@
 <%@ Page Language="C#" %>
 <%@ Import Namespace="System.Data" %>
 <html>
-<head><title>选择人员</title></head>
+<head><meta charset="utf-8"><title>选择人员</title></head>
 <body>
 <% foreach (DataRow row in DalreBex.IDAL.DBOperatorFactory.GetDBOperator().ExecSQLReDataTable("select UserID, UserName from UsersInfo where DeleteFlag != 1 order by UserID").Rows) { %>
 	<a href="#" data-id="<%= HttpUtility.HtmlAttributeEncode(row["UserID"].ToString()) %>" onclick="return pick(this)"><%= HttpUtility.HtmlEncode(row["UserName"].ToString()) %></a><br>
