@@ -6,17 +6,10 @@ namespace DalreBex.Web.Departments.Tests
 	{
 		private const string Add = "src/DeptItem.aspx?actionType=0&key=&ouID=1";
 
-		private static Site SignedIn()
-		{
-			Site site = new Site();
-			site.SignIn("admin");
-			return site;
-		}
-
 		[Fact]
 		public void AddingSavesTheDepartmentItsRolesAndTheTreeOrder()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			site.Get(Add);
 			site.Post(Add, "txtDeptName", "市场部", "deptid", "1", "ddlParentList", "总公司", "btnYes", "确定");
 			Assert.Contains("DealTree('1','6','市场部');window.returnValue = 'AddOK'; window.close();", site.Html);
@@ -33,7 +26,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void AddingRefusesATakenNameAndAFourteenthLevel()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			site.Get(Add);
 			site.Post(Add, "txtDeptName", "财务部", "deptid", "1", "btnYes", "确定");
 			Assert.Contains("window.alert('同一上级部门下已有该名称的部门！')", site.Html);
@@ -47,7 +40,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void ModifyingShowsAndSavesTheDepartment()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			const string Modify = "src/DeptItem.aspx?actionType=1&key=4&ouID=1";
 			site.Get(Modify);
 			foreach (string shown in new[] { "value=\"技术部\"", "value=\"总公司\"", "value=\"李四\"", "value=\"zhang\"", "value=\"3\"", "研发</textarea>" })
@@ -64,7 +57,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void DeptSelOffersThePermittedDepartmentsOutsideTheEditedOne()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			site.Get("src/DeptSel.aspx?DeptID=4");
 			Assert.Contains("<input type=\"checkbox\" value=\"3\" onclick=\"tree_oncheck(this)\"><a style=\"\">财务部</a>", site.Html);
 			Assert.Contains("<input type='checkbox' disabled>技术部", site.Html);

@@ -6,17 +6,10 @@ namespace DalreBex.Web.Departments.Tests
 	{
 		private const string List = "src/DeptList.aspx?nodeid=1";
 
-		private static Site SignedIn()
-		{
-			Site site = new Site();
-			site.SignIn("admin");
-			return site;
-		}
-
 		[Fact]
 		public void TheListShowsThePermittedSubDepartments()
 		{
-			string html = SignedIn().Get(List);
+			string html = new Site("admin").Get(List);
 			Assert.Contains("<tr><td><input type=\"checkbox\" name=\"DGDeptList_chk\" value=\"2\" disabled></td><td><a href=# onclick=\"showDept('2','1','1');return false;\">办公室</a></td><td>1</td><td>张三</td><td>管理员</td><td>行政事务</td></tr>", html);
 			Assert.Contains("<input type=\"checkbox\" name=\"DGDeptList_chk\" value=\"4\"></td><td><a href=# onclick=\"showDept('4','1','1');return false;\">技术部</a></td><td>3</td><td>李四</td><td>张三</td><td>研发</td>", html);
 			Assert.Contains("共 3 条", html);
@@ -26,7 +19,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void ThePagerShowsTheSecondPage()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			Site.Exec("insert into Department (DeptID, DeptName, DeptParentID, DeptSort) select 'p' || i, '分部' || i, '3', i from generate_series(1, 45) i");
 			site.Get("src/DeptList.aspx?nodeid=3");
 			Assert.Contains("共 45 条，第 1/2 页", site.Html);
@@ -40,7 +33,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void SearchAndLookUpFilterTheWholeTree()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			site.Get("src/DeptList.aspx?nodeid=2");
 			site.Post("src/DeptList.aspx?nodeid=2", "textfield", "组", "btnSearch", "搜索");
 			Assert.Contains(">开发组<", site.Html);
@@ -55,7 +48,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void DeletingRefusesUsedDepartmentsAndBinsTheOthers()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			foreach (string id in new[] { "2", "4", "1" })
 			{
 				site.Get(List);
@@ -74,7 +67,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void LBBindShowsWhatADialogSaved()
 		{
-			Site site = SignedIn();
+			Site site = new Site("admin");
 			site.Get(List);
 			Site.Exec("insert into Department (DeptID, DeptName, DeptParentID) values ('9', '市场部', '1')");
 			site.Post(List, "__EVENTTARGET", "LBBind");

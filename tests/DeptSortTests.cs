@@ -7,8 +7,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void SortingSavesTheOrderAndRecomputesTheTree()
 		{
-			Site site = new Site();
-			site.SignIn("admin");
+			Site site = new Site("admin");
 			const string Sort = "src/DeptSort.aspx?key=1";
 			site.Get(Sort);
 			Assert.Matches("(?s)>1</td><td class=\"hidden\">2</td><td>办公室</td>.*>2</td><td class=\"hidden\">3</td><td>财务部</td>.*>3</td><td class=\"hidden\">4</td><td>技术部</td>", site.Html);

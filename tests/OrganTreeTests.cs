@@ -8,8 +8,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void SigningInOpensTheTreeBesideTheList()
 		{
-			Site site = new Site();
-			site.SignIn("admin");
+			Site site = new Site("admin");
 			Assert.Contains("<iframe name=\"DeptList\" src=\"DeptList.aspx?nodeid=\"", site.Html);
 			Assert.Contains("<a href=\"DeptList.aspx?nodeid=1\" target=\"DeptList\" style=\"\">总公司</a>", site.Html);
 			Site.Exec("update Department set DeptSort = 0 where DeptID = '4'");
@@ -23,9 +22,9 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void AUserGrantedASubDepartmentSeesItsAncestorsGrey()
 		{
-			Site site = new Site();
+			Site site = new Site("wang");
 			Site.Exec(Site.Wang);
-			string html = site.SignIn("wang");
+			string html = site.Get("src/OrganManage.aspx");
 			Assert.Contains("style=\"color:Gray;\">总公司</a>", html);
 			Assert.Contains("<a href=\"DeptList.aspx?nodeid=4\" target=\"DeptList\" style=\"\">技术部</a>", html);
 			Assert.Contains(">开发组</a>", html);
@@ -35,7 +34,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void AUserWithoutTheMenuOrTheRoleIsRefused()
 		{
-			Site site = new Site();
+			Site site = new Site(null);
 			site.Get("src/OrganManage.aspx");
 			Assert.Equal(HttpStatusCode.Forbidden, site.Status);
 			Site.Exec("insert into RoleUsers values (1, 'zhang'); delete from RoleMenus");
@@ -50,8 +49,7 @@ namespace DalreBex.Web.Departments.Tests
 		[Fact]
 		public void XmlHttpAnswersTheSubDepartments()
 		{
-			Site site = new Site();
-			site.SignIn("admin");
+			Site site = new Site("admin");
 			Site.Exec("update Department set DeptSort = 9 where DeptID = '2'");
 			Assert.Equal("<root><record><deptid><![CDATA[3]]></deptid><deptname><![CDATA[财务部]]></deptname><haschild><![CDATA[0]]></haschild></record>"
 				+ "<record><deptid><![CDATA[4]]></deptid><deptname><![CDATA[技术部]]></deptname><haschild><![CDATA[1]]></haschild></record>"

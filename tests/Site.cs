@@ -29,11 +29,13 @@ namespace DalreBex.Web.Departments.Tests
 		public string Html;
 
 		/// <summary>
-		/// A new session, on a database laid afresh.
+		/// A new session on a database laid afresh, signed in as user unless it is null.
 		/// </summary>
-		public Site()
+		public Site(string user)
 		{
 			Exec(File.ReadAllText("../../db/schema.sql") + File.ReadAllText("../../db/seed.sql"));
+			if (user != null)
+				SignIn(user);
 		}
 
 		public string SignIn(string user)
