@@ -6,9 +6,9 @@ set -e
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 if [ "$1" = test ]; then
-	if ! command -v mono nginx fastcgi-mono-server4 pg_ctlcluster > /dev/null; then
+	if ! command -v mono nginx fastcgi-mono-server4 pg_ctlcluster curl > /dev/null; then
 		apt-get update -qq
-		DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel mono-fastcgi-server4 nginx-light postgresql
+		DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel mono-fastcgi-server4 nginx-light postgresql curl
 	fi
 	pg_ctlcluster 15 main start 2> /dev/null || true
 	su postgres -c "psql -q -c 'drop database if exists dept with (force)' -c 'drop role if exists dept' -c \"create role dept login password 'dept'\" -c 'create database dept owner dept'"
