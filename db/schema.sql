@@ -31,6 +31,6 @@ create view vw_Depts as
 
 -- The DeptID of id and of every department under it.
 create function fn_SortSub(kind varchar, id varchar) returns table (DeptID varchar) as $$
-	with recursive s(DeptID) as (select id union select d.DeptID from Department d, s where d.DeptParentID = s.DeptID)
+	with recursive s(DeptID) as (select DeptID from Department where DeptID = id union select d.DeptID from Department d, s where d.DeptParentID = s.DeptID)
 	select s.DeptID from s
 $$ language sql;
