@@ -6,7 +6,7 @@ set -e
 cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 if [ "$1" = test ]; then
-	if ! command -v mono nginx fastcgi-mono-server4 pg_ctlcluster curl > /dev/null; then
+	if ! type -P mono nginx fastcgi-mono-server4 pg_ctlcluster curl > /dev/null; then
 		apt-get update -qq
 		DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel mono-fastcgi-server4 nginx-light postgresql curl
 	fi
