@@ -267,7 +267,7 @@ namespace DalreBex.Web.Departments
 			DalreBex.Departments.BLL.Department dept=new DalreBex.Departments.BLL.Department();
 			DataSet ds=dept.GetAllDepartment("vw_Depts"," and DeptID = '" + DeptID.Replace("'","''") +"'",ouID,1,this.ViewState["CurUserID"].ToString());
 			
-			if (ds.Tables.Count == 0)
+			if (ds.Tables.Count == 0 || ds.Tables[1].Rows.Count == 0)
 				return ;
 			
             DataRow dataRow = ds.Tables[1].Rows[0];
@@ -365,7 +365,7 @@ namespace DalreBex.Web.Departments
 					return ;
 				DalreBex.Departments.Entity.Department NewDept;				
 				NewDept=this.NewDept("");
-				string strFunc="DealTree('" + NewDept.ParentID + "','" + NewDept.DeptId + "','" + NewDept.DeptName + "');window.returnValue = 'AddOK'; window.close();";
+				string strFunc="DealTree('" + HttpUtility.JavaScriptStringEncode(NewDept.ParentID) + "','" + NewDept.DeptId + "','" + HttpUtility.JavaScriptStringEncode(NewDept.DeptName) + "');window.returnValue = 'AddOK'; window.close();";
 
 				this.Page.RegisterStartupScript("windowReturn","<script language='javascript'>"+strFunc+"</script>");
 			}
@@ -373,7 +373,7 @@ namespace DalreBex.Web.Departments
 			{
 				//更新实体
 				ModifyDeptToDB(keys);//更新数据库
-                this.Page.RegisterStartupScript("windowReturn", "<script language='javascript'>ModifyTree('" + keys + "','" + txtDeptName.Text.Trim() + "');window.returnValue = 'OK';window.close();</script>");				
+                this.Page.RegisterStartupScript("windowReturn", "<script language='javascript'>ModifyTree('" + HttpUtility.JavaScriptStringEncode(keys) + "','" + HttpUtility.JavaScriptStringEncode(txtDeptName.Text.Trim()) + "');window.returnValue = 'OK';window.close();</script>");				
 			}
 		}
 
@@ -389,7 +389,7 @@ namespace DalreBex.Web.Departments
 				DalreBex.Departments.Entity.Department NewDept;
 
 				NewDept=this.NewDept("");
-				string strFunc="DealTree('" + NewDept.ParentID + "','" + NewDept.DeptId + "','" + NewDept.DeptName + "')";
+				string strFunc="DealTree('" + HttpUtility.JavaScriptStringEncode(NewDept.ParentID) + "','" + NewDept.DeptId + "','" + HttpUtility.JavaScriptStringEncode(NewDept.DeptName) + "')";
                 this.Page.RegisterStartupScript("windowReturn", "<script language='javascript'>" + strFunc + "</script>");
 				this.ClearText();
 			}

@@ -48,6 +48,7 @@ function refresh() {
 <asp:ValidationSummary id="ValidationSummary1" runat="server" />
 <uwc:ListPage id="DGDeptList" runat="server" />
 <input id="btnDelID" type="hidden" runat="server" />
+<input id="DeptPrincipalName" name="DeptPrincipalName" type="hidden" /><input id="UpperLeaderName" name="UpperLeaderName" type="hidden" />
 <asp:LinkButton id="LBBind" runat="server" style="display:none" />
 </form>
 </body>

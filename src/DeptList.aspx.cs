@@ -236,7 +236,14 @@ namespace DalreBex.Web.Departments
 
             string _strCond = "";
             if (textfield.Value.Length > 0) {
-                _strCond += this.textfield.Value;
+                _strCond += " And DeptName like'%" + this.textfield.Value.Replace("'", "''") + "%'";
+            }
+            //查找对话框另填的负责人、分管领导
+            foreach (string field in new string[] { "DeptPrincipalName", "UpperLeaderName" }) {
+                string value = Request.Form[field] ?? "";
+                if (value.Length > 0) {
+                    _strCond += " And " + field + " like'%" + value.Replace("'", "''") + "%'";
+                }
             }
             this.ViewState["Cond"] = _strCond;
             this.ViewState["strOUID"] = string.Empty;
@@ -277,6 +284,8 @@ namespace DalreBex.Web.Departments
 						{
 							stb.Remove(stb.Length-1, 1);
 							this.Page.RegisterStartupScript("Delete","<script language='javascript'>DeleteIt('"+stb.ToString()+"')</script>");
+							//已删除的部门放入回收站
+							new DalreBex.Recycle.Recycle().InsertRecycleUser(ModuleType.Department,stb.ToString(),Session["UserCode"].ToString());
 						}
 						
 

@@ -4,15 +4,11 @@
 <meta charset="utf-8">
 <title><%= search %></title>
 <script>
-// Builds the condition from the filled fields, hands it to the list and runs the list's search.
+// Hands the filled fields to the list's own and runs the list's search.
 function Sure() {
-	var cond = '', fields = { textfield: 'DeptName', txtPrincipal: 'DeptPrincipalName', txtLeader: 'UpperLeaderName' };
-	for (var id in fields) {
-		var value = document.getElementById(id).value;
-		if (value != '')
-			cond += ' and ' + fields[id] + " like '%" + value.replace(/'/g, "''") + "%'";
-	}
-	opener.document.getElementById('textfield').value = cond;
+	var fields = { textfield: 'textfield', txtPrincipal: 'DeptPrincipalName', txtLeader: 'UpperLeaderName' };
+	for (var id in fields)
+		opener.document.getElementById(fields[id]).value = document.getElementById(id).value;
 	opener.__doPostBack('DGDeptList', '<%= search %>');
 	window.close();
 }

@@ -45,9 +45,9 @@ namespace DalreBex.Web.Departments.Tests
 			site.Get(Modify);
 			foreach (string shown in new[] { "value=\"技术部\"", "value=\"总公司\"", "value=\"李四\"", "value=\"zhang\"", "value=\"3\"", "研发</textarea>" })
 				Assert.Contains(shown, site.Html);
-			site.Post(Modify, "txtDeptName", "研发中心", "deptid", "2", "txtDeptOrder", "5", "txtRemark", "新描述", "upperLeaderid", "admin", "btnYes", "确定");
-			Assert.Contains("ModifyTree('4','研发中心');", site.Html);
-			Assert.Equal("研发中心 2 5 新描述 li admin 3", Site.Scalar("select DeptName || ' ' || DeptParentID || ' ' || DeptSort || ' ' || DeptDesc || ' ' || DeptPrincipal || ' ' || UpperLeader || ' ' || SortLevel from Department where DeptID = '4'"));
+			site.Post(Modify, "txtDeptName", "研发'中心", "deptid", "2", "txtDeptOrder", "5", "txtRemark", "新描述", "upperLeaderid", "admin", "btnYes", "确定");
+			Assert.Contains("ModifyTree('4','研发\\u0027中心');", site.Html);
+			Assert.Equal("研发'中心 2 5 新描述 li admin 3", Site.Scalar("select DeptName || ' ' || DeptParentID || ' ' || DeptSort || ' ' || DeptDesc || ' ' || DeptPrincipal || ' ' || UpperLeader || ' ' || SortLevel from Department where DeptID = '4'"));
 			Assert.Equal("4", Site.Scalar("select SortLevel from Department where DeptID = '5'"));
 			site.Get("src/DeptItem.aspx?actionType=1&key=1&ouID=");
 			site.Post("src/DeptItem.aspx?actionType=1&key=1&ouID=", "txtDeptName", "集团", "deptid", "2", "btnYes", "确定");

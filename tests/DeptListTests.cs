@@ -40,7 +40,10 @@ namespace DalreBex.Web.Departments.Tests
 			Assert.Contains("共 1 条", site.Html);
 			Assert.Contains("部门名称：", site.Get("src/DeptLookUp.aspx"));
 			site.Get(List);
-			site.Post(List, "textfield", " and DeptPrincipalName like '%李%'", "__EVENTTARGET", "DGDeptList", "__EVENTARGUMENT", "查询");
+			site.Post(List, "textfield", "组", "__EVENTTARGET", "DGDeptList", "__EVENTARGUMENT", "查询");
+			Assert.Contains(">开发组<", site.Html);
+			Assert.Contains("共 1 条", site.Html);
+			site.Post(List, "textfield", "", "DeptPrincipalName", "李", "__EVENTTARGET", "DGDeptList", "__EVENTARGUMENT", "查询");
 			Assert.Contains(">技术部<", site.Html);
 			Assert.Contains("共 1 条", site.Html);
 		}
@@ -61,7 +64,9 @@ namespace DalreBex.Web.Departments.Tests
 			Assert.Contains("DeleteIt('3')", site.Html);
 			Assert.DoesNotContain(">财务部<", site.Html);
 			Assert.Equal("1", Site.Scalar("select DeptDelFlag from Department where DeptID = '3'"));
-			Assert.Equal("Department 3 admin", Site.Scalar("select Module || ' ' || ObjID || ' ' || Operator from RecycleBin where DelTime > now() - interval '1 minute'"));
+			site.Post(List, "btnDelID", "5,2", "__EVENTTARGET", "DGDeptList", "__EVENTARGUMENT", "删除");
+			Assert.Contains("DeleteIt('5')", site.Html);
+			Assert.Equal("Department 3 admin,Department 5 admin", Site.Scalar("select Module || ' ' || ObjID || ' ' || Operator from RecycleBin where DelTime > now() - interval '1 minute' order by ObjID"));
 		}
 
 		[Fact]
