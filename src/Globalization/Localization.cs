@@ -12,10 +12,6 @@ namespace DalreBex.Globalization
 	{
 		private ResourceManager resources;
 
-		public Localization()
-		{
-		}
-
 		public Localization(string baseName, Type type)
 		{
 			resources = new ResourceManager(baseName, type.Assembly);

@@ -44,8 +44,6 @@ namespace DalreBex.Web.Departments.OrganManage
 			base.KeyCtrl("SysMenu");
 			base.RoleCtrl("IOA_Company");
 			strSelectedID = Request.Params.Get("nodeid");
-			string user = Session["UserCode"].ToString();
-			DalreBex.Globalization.Localization l = new DalreBex.Globalization.Localization();
 			CultureInfo culture = (CultureInfo)Session["culture"];
 			htc= culture.Name+ ".css";
 			
