@@ -40,7 +40,7 @@ namespace DalreBex.Web.Departments
         private string strPageDi;
         private string strContainChild;
         private string strDelSucceed;
-        private int j = 1;
+        private int firstPageNo = 1;
         protected System.Web.UI.HtmlControls.HtmlInputHidden btnDelID;
         protected System.Web.UI.WebControls.LinkButton LBBind;
         protected string strNew="";
@@ -60,12 +60,10 @@ namespace DalreBex.Web.Departments
 			{
 				string strUser= this.Session["UserCode"].ToString();
 
-				string strOUID = string.Empty;
-				strOUID = Request.Params.Get("nodeid").ToString();
+				string strOUID = Request.Params.Get("nodeid").ToString();
 				ViewState.Add("strOUID",strOUID);
 
-				string strCurUser = this.Session["UserCode"].ToString();
-				DalreBex.Roles.BLL.Role role= new DalreBex.Roles.BLL.Role(strCurUser,"IOA_Company");
+				DalreBex.Roles.BLL.Role role= new DalreBex.Roles.BLL.Role(strUser,"IOA_Company");
 				string strDepts=role.GetRoleDeptsXML();
 				if (strDepts == "" || strDepts == null ) strDepts ="<root><record><Dept>0</Dept></record></root>"; 
 				ViewState.Add("DeptList",strDepts);
@@ -140,7 +138,7 @@ namespace DalreBex.Web.Departments
 		/// <summary>
 		/// 初始化列表
 		/// </summary>
-        private void InitGrid(string _strCond, string _strOrder, int strPageSize)
+        private void InitGrid(string _strCond, string _strOrder, int pageNo)
 		{	
 			string strUserID = this.ViewState["CurUserID"].ToString();
 			Department dept = new Department();
@@ -148,7 +146,7 @@ namespace DalreBex.Web.Departments
 			string strOUID = this.ViewState["strOUID"].ToString();
 
 			//需要翻页,先取页的记录数和记录总数
-            DataSet ds = dept.GetAllDepartment("vw_Depts", _strCond, strOUID, strPageSize, strUserID, strDepts);
+            DataSet ds = dept.GetAllDepartment("vw_Depts", _strCond, strOUID, pageNo, strUserID, strDepts);
 			
 			StringBuilder stb=new StringBuilder();
 			string strXML="<root>{0}</root>";
@@ -229,7 +227,7 @@ namespace DalreBex.Web.Departments
 			}
 			this.ViewState["Cond"]=_strCond;
 			this.ViewState["strOUID"] =string.Empty;
-			this.InitGrid(_strCond,this.ViewState["Order"].ToString(),j);
+			this.InitGrid(_strCond,this.ViewState["Order"].ToString(),firstPageNo);
 
 		}
         private void Search() {
@@ -247,7 +245,7 @@ namespace DalreBex.Web.Departments
             }
             this.ViewState["Cond"] = _strCond;
             this.ViewState["strOUID"] = string.Empty;
-            this.InitGrid(_strCond, this.ViewState["Order"].ToString(), j);
+            this.InitGrid(_strCond, this.ViewState["Order"].ToString(), firstPageNo);
         
         }
 		/// <summary>
@@ -259,25 +257,24 @@ namespace DalreBex.Web.Departments
 			DalreBex.Departments.BLL.Department obDept=new DalreBex.Departments.BLL.Department();
 
 			int returnValue = 0;
-			string[] strAraryID;
             string strTDelID = this.btnDelID.Value;
-			strAraryID = strTDelID.Split(char.Parse(","));
-			for(int i=0;i<strAraryID.Length;i++) 
+			string[] strArrayID = strTDelID.Split(',');
+			for(int i=0;i<strArrayID.Length;i++) 
 			{
 				try
 				{
 					string strMessage = "";
 					string message = @"<script language='javascript'>alert('{0}');</script>";
-					string strPepleNum = resume.GetObjIDOrName(strAraryID[i].ToString(), " Count(RelationShipUsers.UserID) as Num ", "DeptID", "RelationshipUsers,UsersInfo", " and usersInfo.deleteFlag!=1 and RelationShipUsers.userid=usersinfo.userid", dbOperator);//查找部门是否还有人
+					string strPeopleNum = resume.GetObjIDOrName(strArrayID[i], " Count(RelationShipUsers.UserID) as Num ", "DeptID", "RelationshipUsers,UsersInfo", " and usersInfo.deleteFlag!=1 and RelationShipUsers.userid=usersinfo.userid", dbOperator);//查找部门是否还有人
 					string strwhere = " and deptparentID='{0}' and deptDelFlag=0";
-					strwhere = string.Format(strwhere,strAraryID[i].ToString().Replace("'","''"));
+					strwhere = string.Format(strwhere,strArrayID[i].Replace("'","''"));
 					string strDeptNum = resume.GetObjIDOrName("0", " Count(DeptID) as Num","0", "department", strwhere, dbOperator);//查找部门是否有子部门
 					string strwhere1 = " and deptparentID='' and deptid='{0}'";
-					strwhere1 = string.Format(strwhere1,strAraryID[i].ToString().Replace("'","''"));
+					strwhere1 = string.Format(strwhere1,strArrayID[i].Replace("'","''"));
 					string strDeptNum1 = resume.GetObjIDOrName("0", " Count(DeptID) as Num ", "0", "department", strwhere1, dbOperator);//查找是否为顶级部门
 					//检查部门下是否有人，是否有子部门
 
-					if (strPepleNum != "0" || strDeptNum != "0" || strDeptNum1!="0")
+					if (strPeopleNum != "0" || strDeptNum != "0" || strDeptNum1!="0")
 					{
 						returnValue = -1 ; 
 						if(stb.ToString()!="")
@@ -302,8 +299,8 @@ namespace DalreBex.Web.Departments
 					{
 						returnValue = 1 ; 
 					}
-					obDept.DeleteDept(strAraryID[i].ToString());
-					stb.Append(strAraryID[i]);
+					obDept.DeleteDept(strArrayID[i]);
+					stb.Append(strArrayID[i]);
 					stb.Append(",");
 				}
 				catch (Exception ex)
@@ -321,11 +318,11 @@ namespace DalreBex.Web.Departments
 					this.Page.RegisterStartupScript("Delete","<script language='javascript'>DeleteIt('"+stb.ToString()+"')</script>");
 
 					string strDelIDs = stb.ToString();
-					string operatorCode = Session["UserCode"].ToString(); ;
+					string operatorCode = Session["UserCode"].ToString();
 					if(strDelIDs !=string.Empty)
 					{
 						DalreBex.Recycle.Recycle objRecycleBin = new DalreBex.Recycle.Recycle();
-						bool ReturnVal = objRecycleBin.InsertRecycleUser(ModuleType.Department,strDelIDs,operatorCode);
+						objRecycleBin.InsertRecycleUser(ModuleType.Department,strDelIDs,operatorCode);
 					}
 				}
                 
