@@ -151,8 +151,7 @@ namespace DalreBex.Web.Departments
 		}
 		private DalreBex.Departments.Entity.Department NewDept(string ouID)
 		{
-			DalreBex.Departments.Entity.Department InsertDept;
-			InsertDept=new DalreBex.Departments.Entity.Department();
+			DalreBex.Departments.Entity.Department InsertDept=new DalreBex.Departments.Entity.Department();
 			InsertDept.DeptId=DalreBex.Departments.IDCreator.CreateID("Department");
 			InsertDept.DeptName=txtDeptName.Text.Trim();
 			InsertDept.Remark=txtRemark.Text.Trim();
@@ -193,17 +192,14 @@ namespace DalreBex.Web.Departments
 						for(int i=1;i<sortlevel;i++)
 							str+="－－";
 						string strList=str+row["DeptName"].ToString();
-						ListItem Item;    
-						Item=null;
-						Item=new ListItem(strList,row["DeptID"].ToString());
+						ListItem Item=new ListItem(strList,row["DeptID"].ToString());
 						ddl.Items.Add(Item);
 					}
 					DalreBex.Resume.BLL.Resume.FindValueInDDL(ddl,ouID);
 				}
 				else
 				{
-					ListItem Item;    
-					Item=new ListItem(strNot,"");
+					ListItem Item=new ListItem(strNot,"");
 					ddl.Items.Add(Item);
 				}
 				if(ds!=null)
@@ -222,7 +218,7 @@ namespace DalreBex.Web.Departments
 			try
 			{
 				//根据部门ID取其父部门编号
-                string HadDeptID = resume.GetObjIDOrName(DeptID, "DeptParentID", "DeptID", "Department", "", dalSql);
+                string OldParentID = resume.GetObjIDOrName(DeptID, "DeptParentID", "DeptID", "Department", "", dalSql);
 				//部门排序
 				int seqId=1;
 				if(txtDeptOrder.Text.Trim() != "")
@@ -230,7 +226,7 @@ namespace DalreBex.Web.Departments
                     seqId = txtDeptOrder.Text.Length == 0 ? 9999 : Convert.ToInt32(txtDeptOrder.Text);
 				}
 				string parentdept="";
-				if(HadDeptID.Length>0)
+				if(OldParentID.Length>0)
 					parentdept=deptid.Value;
 				dept.UpdateDept(DeptID,txtDeptName.Text.Trim(),txtRemark.Text,seqId,0,parentdept,deptPrincipalid.Value,upperLeaderid.Value);
 				isModify="1";
@@ -286,12 +282,12 @@ namespace DalreBex.Web.Departments
 
             this.txtRemark.Text = dataRow["DeptDesc"].ToString();
 
-            this.txtDeptPrincipal.Value = string.Format("{0}", dataRow["DeptPrincipalName"].ToString());
-            this.txtUpperLeader.Value = string.Format("{0}", dataRow["UpperLeaderName"].ToString());
+            this.txtDeptPrincipal.Value = dataRow["DeptPrincipalName"].ToString();
+            this.txtUpperLeader.Value = dataRow["UpperLeaderName"].ToString();
 
 
-            this.deptPrincipalid.Value = string.Format("{0}", dataRow["DeptPrincipal"].ToString());
-            this.upperLeaderid.Value = string.Format("{0}", dataRow["UpperLeader"].ToString());
+            this.deptPrincipalid.Value = dataRow["DeptPrincipal"].ToString();
+            this.upperLeaderid.Value = dataRow["UpperLeader"].ToString();
 
 			//部门排序
             this.txtDeptOrder.Text = dataRow["DeptSort"].ToString();
@@ -363,8 +359,7 @@ namespace DalreBex.Web.Departments
 			{
 				if(IsHaveDeptName()) //验证是否重名
 					return ;
-				DalreBex.Departments.Entity.Department NewDept;				
-				NewDept=this.NewDept("");
+				DalreBex.Departments.Entity.Department NewDept=this.NewDept("");
 				string strFunc="DealTree('" + HttpUtility.JavaScriptStringEncode(NewDept.ParentID) + "','" + NewDept.DeptId + "','" + HttpUtility.JavaScriptStringEncode(NewDept.DeptName) + "');window.returnValue = 'AddOK'; window.close();";
 
 				this.Page.RegisterStartupScript("windowReturn","<script language='javascript'>"+strFunc+"</script>");
@@ -386,9 +381,7 @@ namespace DalreBex.Web.Departments
 			{
 				if(IsHaveDeptName()) //验证是否重名
 					return ;
-				DalreBex.Departments.Entity.Department NewDept;
-
-				NewDept=this.NewDept("");
+				DalreBex.Departments.Entity.Department NewDept=this.NewDept("");
 				string strFunc="DealTree('" + HttpUtility.JavaScriptStringEncode(NewDept.ParentID) + "','" + NewDept.DeptId + "','" + HttpUtility.JavaScriptStringEncode(NewDept.DeptName) + "')";
                 this.Page.RegisterStartupScript("windowReturn", "<script language='javascript'>" + strFunc + "</script>");
 				this.ClearText();

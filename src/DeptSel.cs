@@ -151,10 +151,8 @@ namespace DalreBex.Web.Departments
 		/// </summary>
 		public void FindNextNode(TreeNode node,bool boolFlag)
 		{
-			string strText;
-			strText=string.Format("DeptParentID = '{0}' ",node.ID);
-			DataRow[] rows;
-			rows = m_ds.Tables[0].Select(strText);
+			string strText=string.Format("DeptParentID = '{0}' ",node.ID);
+			DataRow[] rows = m_ds.Tables[0].Select(strText);
 			for (int j=0;j<rows.Length;j++)
 			{
 				TreeNode sonnode=new TreeNode();
@@ -209,8 +207,7 @@ namespace DalreBex.Web.Departments
 		{
 			bool checkflag = false;
 			string filter=string.Format("DeptID = '{0}' ",id);
-			DataRow[] rows=null;
-			rows = m_ds.Tables[0].Select(filter);
+			DataRow[] rows = m_ds.Tables[0].Select(filter);
 			if(rows.Length>0)
 			{
 				string deptParentId=rows[0]["deptParentId"].ToString();

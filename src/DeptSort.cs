@@ -140,12 +140,12 @@ namespace DalreBex.Web.Departments
 		/// </summary>
 		private void UpdateSortToDB()
 		{
-			string strOppCode="";
+			string strDeptID="";
 			foreach(DataGridItem aItem in dgDeptSortList.Items)
 			{
 				string strSql = "update department set deptsort={0} where deptid='{1}'";
 				// Cells[1] holds the DeptID written by the grid template.
-				strOppCode= aItem.Cells[1].Text.Trim();
+				strDeptID= aItem.Cells[1].Text.Trim();
 				HtmlInputText tTxt = (HtmlInputText)aItem.FindControl("txtSort");
 				try
 				{
@@ -153,7 +153,7 @@ namespace DalreBex.Web.Departments
 					tTxt.Value = tTxt.Value.Trim().Length ==0 ? "9999" : tTxt.Value.Trim();
 					// int.Parse throws on non-numeric input. Rows before the bad one are already
 					// saved, because each row is updated on its own.
-					strSql = string.Format(strSql,int.Parse(tTxt.Value),strOppCode.Replace("'","''"));
+					strSql = string.Format(strSql,int.Parse(tTxt.Value),strDeptID.Replace("'","''"));
 					dalSql.ExecSQLReInt(strSql);
 					if(dalSql.IsError) throw new Exception(dalSql.ErrorMessage);
 					isModify ="1";

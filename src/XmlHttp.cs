@@ -32,7 +32,7 @@ namespace DalreBex.Web.Departments
             {
                 case "GetSubDeptsByID":
                     XmlNode subdeptxml = xmlDoc.DocumentElement.SelectSingleNode("//root//deptid");
-                    string deptid = Convert.ToString(subdeptxml.InnerText);
+                    string deptid = subdeptxml.InnerText;
                     this.GetSubDeptsByID(deptid);
                     break;
 
