@@ -67,7 +67,7 @@ namespace DalreBex.Departments.BLL
 		}
 
 		/// <summary>
-		/// 删除部门：置 DeptDelFlag 为 1，放入回收站。
+		/// 删除部门：置 DeptDelFlag 为 1。
 		/// </summary>
 		public void DeleteDept(string deptID)
 		{
